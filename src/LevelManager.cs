@@ -61,6 +61,8 @@ public class LevelManager : MonoBehaviour
 		this.Levels[this.Current - 1].LevelObject.SetActive(true);
 		GameManager.Instance.Objectives = this.Levels[this.Current - 1].Objective;
 		this.LevelTime = this.Levels[this.Current - 1].LevelTime;
+		GameManager.Instance.gameLevelArray = Array.ConvertAll(this.Levels, (Level_Data level) => level.LevelObject);
+		GameManager.Instance.lengthOfLevelChild = this.Levels[this.Current - 1].LevelObject.transform.childCount - 1;
 	}
 
 	public void ShowInstruction()
