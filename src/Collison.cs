@@ -70,9 +70,9 @@ public class Collison : MonoBehaviour
 
 	private void OnTriggerExit()
 	{
-		// Any trigger exit, not only the spot's, sets this flag. It cancels a running hold at its
-		// next check.
-		this.onProgressExit = true;
+		// Any trigger exit during a hold (while the bar shows), not only the spot's, sets this flag.
+		// It cancels the running hold at its next check.
+		this.onProgressExit = this.BusProgressBar.gameObject.activeSelf;
 	}
 
 	/// <summary>

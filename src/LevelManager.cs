@@ -7,9 +7,11 @@ public class LevelManager : MonoBehaviour
 {
 	private void Start()
 	{
-		// Time.timeScale and the singleton both survive scene loads. They must be reset here
-		// because a previous result or pause may have left time at 0 and the status at "Loose".
+		// Time.timeScale, AudioListener.pause and the singleton survive scene loads. They must be reset
+		// here because a previous result or pause may have left time at 0, sound paused and the status
+		// at "Loose".
 		Time.timeScale = 1f;
+		AudioListener.pause = false;
 		GameManager.Instance.GameStatus = null;
 		this.Current = GameManager.Instance.CurrentLevel;
 		if (this.Levels[this.Current - 1].isTimeBased)
@@ -199,6 +201,7 @@ public class LevelManager : MonoBehaviour
 	public void MainMenu()
 	{
 		this.Game_Elements.LoadingScreen.SetActive(true);
+		AudioListener.pause = false;
 		Application.LoadLevel(0);
 	}
 

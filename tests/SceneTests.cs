@@ -63,6 +63,9 @@ public class SceneTests
 		Assert.Equal(1, GameManager.Instance.Objectives);
 		Assert.False(spot.activeSelf || passenger.activeSelf || level.GetChild(0).gameObject.activeSelf);
 		Assert.True(level.GetChild(1).gameObject.activeSelf);
+		// Driving off after the hold leaves no flag behind to cancel the next spot's hold.
+		Do("exit", "enter dropspot", "wait 3");
+		Assert.Equal(0, GameManager.Instance.Objectives);
 	}
 
 	[Fact]
