@@ -8,9 +8,9 @@ using UnityEngine.UI;
 /// </summary>
 public class Collison : MonoBehaviour
 {
-	public UnityEngine.UI.Image MainSlider;
+	public Image MainSlider;
 
-	public UnityEngine.UI.Slider BusProgressBar;
+	public Slider BusProgressBar;
 
 	private bool onProgressExit;
 
@@ -82,16 +82,12 @@ public class Collison : MonoBehaviour
 	/// </summary>
 	private IEnumerator waitdrop(GameObject gb)
 	{
-		bool check = true;
-		while (check)
+		while (true)
 		{
 			if (this.onProgressExit)
 			{
 				Debug.Log("BusProgressBar.value now is going to set: " + this.BusProgressBar.value);
-				Slider busProgressBar = this.BusProgressBar;
-				float value = 0f;
-				this.BusProgressBar.value = value;
-				busProgressBar.value = value;
+				this.BusProgressBar.value = 0f;
 				this.BusProgressBar.gameObject.SetActive(false);
 				Debug.Log("BusProgressBar.value now is going to set: " + this.BusProgressBar.value);
 				this.onProgressExit = false;
@@ -108,8 +104,7 @@ public class Collison : MonoBehaviour
 			}
 			else
 			{
-				Slider busProgressBar2 = this.BusProgressBar;
-				busProgressBar2.value += 1f;
+				this.BusProgressBar.value += 1f;
 				Debug.Log("BusProgressBar.value now is: " + this.BusProgressBar.value);
 				yield return new WaitForSeconds(1f);
 			}
@@ -122,16 +117,12 @@ public class Collison : MonoBehaviour
 	/// </summary>
 	private IEnumerator wait(GameObject gb)
 	{
-		bool check = true;
-		while (check)
+		while (true)
 		{
 			if (this.onProgressExit)
 			{
 				Debug.Log("BusProgressBar.value now is going to set: " + this.BusProgressBar.value);
-				Slider busProgressBar = this.BusProgressBar;
-				float value = 0f;
-				this.BusProgressBar.value = value;
-				busProgressBar.value = value;
+				this.BusProgressBar.value = 0f;
 				this.BusProgressBar.gameObject.SetActive(false);
 				Debug.Log("BusProgressBar.value now is going to set: " + this.BusProgressBar.value);
 				this.onProgressExit = false;
@@ -152,8 +143,7 @@ public class Collison : MonoBehaviour
 			}
 			else
 			{
-				Slider busProgressBar2 = this.BusProgressBar;
-				busProgressBar2.value += 1f;
+				this.BusProgressBar.value += 1f;
 				Debug.Log("BusProgressBar.value now is: " + this.BusProgressBar.value);
 				yield return new WaitForSeconds(1f);
 			}
