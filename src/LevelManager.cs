@@ -89,9 +89,9 @@ public class LevelManager : MonoBehaviour
 			this.LevelTime -= 1f;
 		}
 		// Example: 75 seconds shows as "01:15".
-		int num = (int)this.LevelTime / 60;
-		int num2 = (int)this.LevelTime % 60;
-		this.Game_Elements.Timer_txt.text = string.Format("{0:00}:{1:00}", num, num2);
+		int minutes = (int)this.LevelTime / 60;
+		int seconds = (int)this.LevelTime % 60;
+		this.Game_Elements.Timer_txt.text = string.Format("{0:00}:{1:00}", minutes, seconds);
 		// The last 15 seconds turn red and play the countdown sound. Exactly 0 with objectives
 		// left is a loss.
 		if (this.LevelTime <= 15f && this.LevelTime > 0f)
