@@ -80,7 +80,7 @@ public class Collison : MonoBehaviour
 	/// for about 3 seconds. Leaving earlier resets the bar and clears the flag so the next entry
 	/// starts from 0.
 	/// </summary>
-	private IEnumerator waitdrop(GameObject gb)
+	private IEnumerator waitdrop(GameObject spot)
 	{
 		while (true)
 		{
@@ -98,7 +98,7 @@ public class Collison : MonoBehaviour
 				Debug.Log("BusProgressBar.value: " + this.BusProgressBar.value);
 				this.BusProgressBar.gameObject.SetActive(false);
 				this.enableDisableSubLevel();
-				gb.GetComponent<bl_MiniMapItem>().HideItem();
+				spot.GetComponent<bl_MiniMapItem>().HideItem();
 				this.BusProgressBar.value = 0f;
 				break;
 			}
@@ -115,7 +115,7 @@ public class Collison : MonoBehaviour
 	/// <summary>
 	/// Same hold as waitdrop. On completion it also hides a pick spot and a passenger.
 	/// </summary>
-	private IEnumerator wait(GameObject gb)
+	private IEnumerator wait(GameObject spot)
 	{
 		while (true)
 		{
@@ -137,7 +137,7 @@ public class Collison : MonoBehaviour
 				GameObject.FindGameObjectWithTag("people").SetActive(false);
 				this.BusProgressBar.gameObject.SetActive(false);
 				this.enableDisableSubLevel();
-				gb.GetComponent<bl_MiniMapItem>().HideItem();
+				spot.GetComponent<bl_MiniMapItem>().HideItem();
 				this.BusProgressBar.value = 0f;
 				break;
 			}
